@@ -297,7 +297,8 @@ namespace KlothoTracker
 			// Initialize Tray
 			ContextMenu trayMenu = new ContextMenu();
 			trayMenu.MenuItems.Add("Exit", (sender, eventArgs) => {
-				Application.Exit();
+				// Not Application.Exit, which Mono lets MainWindow.OnClosing cancel once the window exists.
+				Application.ExitThread();
 			});
 
 			trayIcon = new NotifyIcon();
