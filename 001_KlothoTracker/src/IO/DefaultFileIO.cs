@@ -69,7 +69,7 @@ namespace KlothoTracker.IO
                 T item = ParseArgs(args);
                 if (item == null)
                 {
-                    KlothoTrackerError.SetMessage("Failed to read line \"" + "\": " + KlothoTrackerError.GetMessage());
+                    KlothoTrackerError.SetMessage("Failed to read line \"" + line + "\": " + KlothoTrackerError.GetMessage());
                     file.Close();
                     file.Dispose();
 

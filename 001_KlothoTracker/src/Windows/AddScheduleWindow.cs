@@ -170,7 +170,7 @@ namespace KlothoTracker.Windows
             this.Controls.Add(this.typeComboBox);
             this.Controls.Add(this.characterBox);
             this.Name = "AddScheduleWindow";
-            this.Text = "CO Groups Management";
+            this.Text = "Add Schedule";
             this.ResumeLayout(false);
             this.PerformLayout();
         }
