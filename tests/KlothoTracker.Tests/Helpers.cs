@@ -198,6 +198,15 @@ namespace KlothoTracker.Tests
             get { return ((IList<SchedulePanel>)Ui.Private(Window, "panels")).Where(row => row.GetPanel.Visible).ToList(); }
         }
 
+        /// <summary>Clicks an item of the main window's menu and returns the window it opened.</summary>
+        public T Open<T>(string menuItem) where T : Form
+        {
+            ((ToolStripMenuItem)Ui.Private(Window, menuItem)).PerformClick();
+            T window = Window.OwnedForms.OfType<T>().Last();
+            Application.DoEvents();
+            return window;
+        }
+
         public void Invoke(string method)
         {
             typeof(KlothoTrackerMain).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Main, null);
