@@ -280,6 +280,8 @@ namespace KlothoTracker
 			if (mainWindow != null) {
 				mainWindow.Dispose ();
 			}
+			// Started with -m, the message loop runs without the main window, so disposing it does not end the loop.
+			Application.ExitThread ();
 
 			Process.Start("KlothoTrackerUpdater.exe", downloadURL);
 		}
