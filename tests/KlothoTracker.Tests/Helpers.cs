@@ -123,6 +123,24 @@ namespace KlothoTracker.Tests
             timer.Dispose();
         }
 
+        /// <summary>
+        /// Kills the programs started in the folder: they carry its settings folder in their
+        /// environment.
+        /// </summary>
+        public static void KillProgramsOf(string folder)
+        {
+            foreach (string process in Directory.GetDirectories("/proc"))
+            {
+                try
+                {
+                    int id = int.Parse(Path.GetFileName(process));
+                    if (id != Process.GetCurrentProcess().Id && File.ReadAllText(process + "/environ").Contains(folder))
+                        Process.GetProcessById(id).Kill();
+                }
+                catch (Exception) { }
+            }
+        }
+
         public static T Control<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true).Single();
@@ -138,6 +156,12 @@ namespace KlothoTracker.Tests
             return target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
 
+        public static void CopyBuildOutput()
+        {
+            foreach (string file in Directory.GetFiles(BuildOutput))
+                File.Copy(file, Path.GetFileName(file));
+        }
+
         /// <summary>
         /// Starts a program of the build output, copied into a fresh folder that holds the given
         /// files, with its own settings.
@@ -145,8 +169,7 @@ namespace KlothoTracker.Tests
         public static Process StartProgram(string program, string arguments, params string[] files)
         {
             string folder = NewFolder(files);
-            foreach (string file in Directory.GetFiles(BuildOutput))
-                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            CopyBuildOutput();
             ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + program + "\" " + arguments);
             start.WorkingDirectory = folder;
             start.UseShellExecute = false;
