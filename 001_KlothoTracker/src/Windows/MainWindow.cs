@@ -346,8 +346,8 @@ namespace KlothoTracker.Windows
         private void addNewToolStripMenuItem1_Click(object sender, EventArgs e)
         {
             // A schedule needs a CO group, so the add window only opens once at least one group
-            // exists.
-            if(klothoTracker.COGroupsManager.GetPossibleGroups.Count == 0)
+            // exists besides the built-in unknown group.
+            if(klothoTracker.COGroupsManager.GetPossibleGroups.Count == 1)
             {
                 System.Windows.Forms.MessageBox.Show("No CO groups were defined. Define at least one in Edit->Manage CO Groups");
                 return;
