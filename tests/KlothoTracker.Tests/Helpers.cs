@@ -118,9 +118,15 @@ namespace KlothoTracker.Tests
                 }
             };
             timer.Start();
-            action();
-            Assert.False(timer.Enabled, "No message box was shown.");
-            timer.Dispose();
+            try
+            {
+                action();
+                Assert.False(timer.Enabled, "No message box was shown.");
+            }
+            finally
+            {
+                timer.Dispose();
+            }
         }
 
         /// <summary>
@@ -149,6 +155,12 @@ namespace KlothoTracker.Tests
         public static void Click(Form form, string button)
         {
             Control<Button>(form, button).PerformClick();
+        }
+
+        /// <summary>Raises the control's Click event, as a click of the mouse does.</summary>
+        public static void Click(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
         }
 
         public static object Private(object target, string field)
@@ -237,6 +249,7 @@ namespace KlothoTracker.Tests
 
         public void Dispose()
         {
+            Properties.Settings.Default.Reset();
             Window.Dispose();
             ((NotifyIcon)Ui.Private(Main, "trayIcon")).Dispose();
         }
