@@ -49,8 +49,7 @@ namespace KlothoTracker.Tests
                 Run(() =>
                 {
                     Properties.Settings.Default.Reset();
-                    LogFile = Path.Combine(NewFolder(), Logging.LogFilePath);
-                    Logging.Log("Tests started.");
+                    StartLogging();
                 });
             }
 
@@ -66,6 +65,14 @@ namespace KlothoTracker.Tests
                 done.Wait();
             }
             failure?.Throw();
+        }
+
+        /// <summary>Starts the log of the test run anew, in a fresh folder.</summary>
+        public static void StartLogging()
+        {
+            typeof(Logging).GetField("_logging", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            LogFile = Path.Combine(NewFolder(), Logging.LogFilePath);
+            Logging.Log("Tests started.");
         }
 
         /// <summary>

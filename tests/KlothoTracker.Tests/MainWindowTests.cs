@@ -217,6 +217,13 @@ namespace KlothoTracker.Tests
             Ui.Pump(() => Ui.ReadShared(Ui.LogFile).Contains(on));
             Assert.Contains(": WARNING " + on, Ui.ReadShared(Ui.LogFile));
             Assert.DoesNotContain(off, Ui.ReadShared(Ui.LogFile));
+
+            // At the program's end, the entries still queued are written before the file closes.
+            string last = "Logged last " + Guid.NewGuid();
+            Logging.Log(last);
+            Logging.Dispose();
+            Assert.Contains(last, System.IO.File.ReadAllText(Ui.LogFile));
+            Ui.StartLogging();
         });
 
         [Fact]

@@ -186,36 +186,51 @@ namespace KlothoTracker.Controller
 
 		private void dispose()
 		{
-			if (logFile != null) {
-				logFile.Flush ();
-				logFile.Dispose ();
-			}
 			if (loggingThread != null) {
 				loggingThread.CancelAsync ();
 				loggingThread.Dispose ();
+			}
+			if (logFile != null) {
+				// Under the logging thread's lock, so the file is closed between its writes, after the
+				// entries still queued.
+				lock (logQueue) {
+					string s;
+					while (logQueue.TryDequeue (out s)) {
+						logFile.WriteLine (s);
+					}
+					logFile.Flush ();
+					logFile.Dispose ();
+				}
 			}
 			this.stopLogging = true;
 		}
 
 		private void loggingThreadFunc(object sender, DoWorkEventArgs args)
 		{
-			while (!args.Cancel) {
+			while (!loggingThread.CancellationPending) {
 				if (logQueue.IsEmpty) {
 					System.Threading.Thread.Sleep (LoggingThreadSleepTime);
 				}
 
-				string s;
-				while (logQueue.TryDequeue (out s)) {
-					try {
-						logFile.WriteLine (s);
-					}
-					catch {
-						this.stopLogging = true;
+				lock (logQueue) {
+					// Once disposed, the file is closed.
+					if (loggingThread.CancellationPending) {
 						return;
 					}
-				}
 
-				logFile.Flush ();
+					string s;
+					while (logQueue.TryDequeue (out s)) {
+						try {
+							logFile.WriteLine (s);
+						}
+						catch {
+							this.stopLogging = true;
+							return;
+						}
+					}
+
+					logFile.Flush ();
+				}
 			}
 		}
 	}
