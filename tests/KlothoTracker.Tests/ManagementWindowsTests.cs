@@ -14,7 +14,7 @@ namespace KlothoTracker.Tests
         [Fact]
         public void ManageCOGroupsAddsChangesAndDeletesGroupsInTheFile() => Ui.Run(() =>
         {
-            using (Tracker tracker = new Tracker("", "", ""))
+            using (Tracker tracker = new Tracker("", "Sales:::TA\n", ""))
             {
                 COGroupsManagementWindow window = tracker.Open<COGroupsManagementWindow>("manageCOGroupsItem");
                 ListBox groups = Ui.Control<ListBox>(window, "groupsListBox");
@@ -31,6 +31,9 @@ namespace KlothoTracker.Tests
                 Ui.Control<TextBox>(window, "nameBox").Text = "Trade";
                 Ui.Control<NumericUpDown>(window, "minutesBox").Value = 30;
                 Ui.Click(window, "changeButton");
+                // The filters follow the group to its new name.
+                Assert.Equal("Sales:::Trade\n", File.ReadAllText("filters.txt").Replace("\r", ""));
+                Assert.Equal(new[] { "???", "Trade", "XQ" }, tracker.Main.COGroupsManager.GetFilter("All").AllowedGroups.OrderBy(name => name));
                 groups.SelectedItem = "XQ";
                 Ui.Click(window, "deleteButton");
                 Assert.Equal(new[] { "Trade" }, groups.Items.Cast<string>());

@@ -126,11 +126,14 @@ namespace KlothoTracker.Controller
             if (AutoSave)
                 WriteCOGroupsFile();
 
-            // Removes the deleted group from every filter, but these filter changes are not saved
-            // here; they reach disk only on the next filter write.
+            // Removes the deleted group from every filter, and saves and announces the filters.
             foreach (EditableCOGroupsFilter filter in filters.Values)
                 filter.RemoveAllowedGroup(name);
 
+            if (AutoSave)
+                WriteFiltersFile();
+
+            invokeOnFiltersChanged();
             invokeOnCOGroupsChanged();
         }
 
@@ -163,14 +166,25 @@ namespace KlothoTracker.Controller
                 // key, followed by the group's own name update.
                 coGroups.Remove(currentName);
                 coGroups.Add(newName, coGroup);
+
+                // The filters that allow the group allow it under its new name.
+                foreach (EditableCOGroupsFilter filter in filters.Values)
+                {
+                    if (filter.AllowedGroups.Remove(currentName))
+                        filter.AddAllowedGroup(newName);
+                }
             }
 
             coGroup.ChangeName(newName);
             coGroup.ChangeRescheduleTime(newRescheduleTime);
 
             if (AutoSave)
+            {
                 WriteCOGroupsFile();
+                WriteFiltersFile();
+            }
 
+            invokeOnFiltersChanged();
             invokeOnCOGroupsChanged();
             return true;
         }
@@ -318,7 +332,7 @@ namespace KlothoTracker.Controller
         private void updateTheAllFilter()
         {
             // Only adds names. A deleted or renamed group is dropped from this filter by
-            // DeleteCOGroup, but a rename leaves the old name in place.
+            // DeleteCOGroup or ChangeCOGroup.
             EditableCOGroupsFilter all = filters[AllFilterName];
             foreach (COGroup coGroup in coGroups.Values)
                 all.AddAllowedGroup(coGroup.Name);
