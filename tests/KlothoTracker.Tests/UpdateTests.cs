@@ -123,7 +123,16 @@ namespace KlothoTracker.Tests
                 {
                     UpdatesWindow window = tracker.Open<UpdatesWindow>("updatesMenuItem");
                     Ui.Pump(() => Ui.Control<Button>(window, "updateButton").Enabled);
-                    Ui.Click(window, "updateButton");
+                    // Started with -m, the tracker runs its message loop without the window: Update
+                    // ends it too.
+                    bool loopLeftRunning = false;
+                    System.Windows.Forms.Timer guard = new System.Windows.Forms.Timer { Interval = 20000 };
+                    guard.Tick += (sender, args) => { loopLeftRunning = true; Application.ExitThread(); };
+                    guard.Start();
+                    window.BeginInvoke((Action)(() => Ui.Click(window, "updateButton")));
+                    Application.Run();
+                    guard.Dispose();
+                    Assert.False(loopLeftRunning);
                     Assert.True(tracker.Window.IsDisposed);
 
                     Ui.Pump(() => Ui.ReadShared("klothotracker.log").Contains("Running."), 60);
