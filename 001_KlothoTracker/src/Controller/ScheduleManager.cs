@@ -40,6 +40,7 @@ namespace KlothoTracker.Controller
 
         public ScheduleManager()
         {
+            Schedules = new List<Schedule>();
         }
 
         public void SetSchedules(List<Schedule> schedules)
@@ -50,8 +51,6 @@ namespace KlothoTracker.Controller
 
         public void AddSchedule(String character, String type, DateTime scheduledAt)
         {
-            // Schedules must be set first, either by SetSchedules or by a completed read, or this
-            // throws.
             Schedules.Add(new Schedule(character, type, scheduledAt));
             sortSchedules();
             WriteScheduleFile();
@@ -68,10 +67,9 @@ namespace KlothoTracker.Controller
 
         public void ChangeScheduleTime(Schedule schedule, DateTime newScheduledAt)
         {
-            // Unlike the other changes this does not save, so the new time is lost unless the file
-            // is written later.
             schedule.ScheduledAt = newScheduledAt;
             sortSchedules();
+            WriteScheduleFile();
             invokeOnScheduleChanged();
         }
 
@@ -146,8 +144,7 @@ namespace KlothoTracker.Controller
             if (schedules == null)
             {
                 success = false;
-                // The message is captured but nothing reads it further on failure, and Schedules
-                // stays unset.
+                // The completion handler logs the message, and Schedules stays empty.
                 message = KlothoTrackerError.GetMessage();
                 return;
             }
@@ -161,6 +158,10 @@ namespace KlothoTracker.Controller
             if (success)
             {
                 invokeOnScheduleChanged();
+            }
+            else
+            {
+                Logging.Log("Failed to read the schedule file: " + message, LogLevel.ERROR);
             }
         }
 

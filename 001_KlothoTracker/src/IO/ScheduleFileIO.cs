@@ -130,15 +130,23 @@ namespace KlothoTracker.IO
                 minute = Int32.Parse(args[6]);
                 second = Int32.Parse(args[7]);
             }
-            catch (FormatException)
+            catch (Exception e) when (e is FormatException || e is OverflowException)
             {
                 KlothoTrackerError.SetMessage("Given line was not in a correct format.");
                 return null;
             }
 
-            // Parsed values outside the calendar range, such as month 13, throw here rather than
-            // returning null.
-            DateTime dateTime = new DateTime(year, month, day, hour, minute, second);
+            // Parsed values outside the calendar range, such as month 13, reject the line too.
+            DateTime dateTime;
+            try
+            {
+                dateTime = new DateTime(year, month, day, hour, minute, second);
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                KlothoTrackerError.SetMessage("Given line holds a date out of range.");
+                return null;
+            }
             Schedule schedule = new Schedule(args[0], args[1], dateTime);
 
             return schedule;
