@@ -66,7 +66,18 @@ namespace KlothoTracker.IO
                 // StringSplitOptions.None keeps empty fields, so "a::::::b" splits into "a", ""
                 // and "b".
                 string[] args = line.Split(new string[] { Separator }, StringSplitOptions.None);
-                T item = ParseArgs(args);
+                T item;
+                try
+                {
+                    item = ParseArgs(args);
+                }
+                catch (Exception e)
+                {
+                    // A field out of range, such as a number too large for an int or month 13,
+                    // throws instead of returning null: the line is rejected all the same.
+                    KlothoTrackerError.SetMessage(e.Message);
+                    item = default(T);
+                }
                 if (item == null)
                 {
                     KlothoTrackerError.SetMessage("Failed to read line \"" + line + "\": " + KlothoTrackerError.GetMessage());
@@ -104,6 +115,8 @@ namespace KlothoTracker.IO
             {
                 if (!WriteLine(file, item))
                 {
+                    file.Close();
+                    file.Dispose();
                     return false;
                 }
             }

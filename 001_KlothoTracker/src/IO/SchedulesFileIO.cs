@@ -72,8 +72,8 @@ namespace KlothoTracker.IO
                 return null;
             }
 
-            // Out-of-range parts, such as month 13, throw from this constructor instead of
-            // returning null.
+            // Out-of-range parts, such as month 13, throw from this constructor, and ReadFile
+            // rejects the line.
             DateTime scheduledAt = new DateTime(year, month, day, hour, minute, second);
 
             Schedule schedule = new Schedule(args[0], coGroup, scheduledAt);
