@@ -209,8 +209,8 @@ namespace KlothoTracker.Windows
             {
                 return;
             }
-            // With no schedules at all, every row is hidden and the method returns early, leaving
-            // mainPanel and helpLabel as they were.
+            // With no schedules at all, every row is hidden, and the branch below shows helpLabel
+            // in place of mainPanel.
             if (scheduleManager.Schedules.Count == 0)
             {
                 foreach (SchedulePanel panel in panels)
@@ -218,8 +218,6 @@ namespace KlothoTracker.Windows
                     panel.GetPanel.Visible = false;
                     panel.GetPanel.Enabled = false;
                 }
-
-                return;
             }
             int offsetfromTop = 70;
             this.SuspendLayout();

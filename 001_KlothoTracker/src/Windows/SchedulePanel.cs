@@ -276,11 +276,10 @@ namespace KlothoTracker.Windows
             cancelButton.Visible = mode;
             cancelButton.Enabled = mode;
 
-            // On leaving reschedule mode, the countdown is updated before mode is cleared; since
-            // UpdateCountdown returns early while mode is true, the label is refreshed on the next
-            // tick instead.
-            if (!mode) { UpdateCountdown(); }
+            // Mode is set first, since UpdateCountdown returns early while it is true, so leaving
+            // reschedule mode refreshes the countdown at once.
             this.mode = mode;
+            if (!mode) { UpdateCountdown(); }
         }
     }
 }

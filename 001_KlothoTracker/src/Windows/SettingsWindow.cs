@@ -50,8 +50,7 @@ namespace KlothoTracker.Windows
 
             FormBorderStyle = FormBorderStyle.FixedSingle;
 
-            // The subscription is made on the shared settings object and nothing here removes it,
-            // so each dialog opened adds another handler.
+            // The subscription is made on the shared settings object; Dispose removes it again.
             settings.PropertyChanged += Default_PropertyChanged;
         }
 
@@ -66,8 +65,8 @@ namespace KlothoTracker.Windows
 
 
         /// <summary>
-        /// Logs every settings change, including changes made outside this dialog, because the
-        /// handler stays attached to the shared default settings object.
+        /// Logs every settings change while the dialog is open, including changes made outside it,
+        /// because the handler is attached to the shared default settings object.
         /// </summary>
         private void Default_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -149,6 +148,7 @@ namespace KlothoTracker.Windows
         {
             if (disposing && components != null)
                 components.Dispose();
+            Properties.Settings.Default.PropertyChanged -= Default_PropertyChanged;
             base.Dispose(disposing);
         }
 
