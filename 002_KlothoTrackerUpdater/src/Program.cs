@@ -187,7 +187,8 @@ namespace KlothoTrackerUpdater
 			webClient.DownloadProgressChanged += (sender, e) => webClient_DownloadProgressChanged(ref firstTime, consoleLock, sender, e);
 
 			bool finished = false;
-			webClient.DownloadFileCompleted   += (sender, e) => webClient_DownloadFileCompleted(ref finished, sender, e);
+			Exception error = null;
+			webClient.DownloadFileCompleted   += (sender, e) => webClient_DownloadFileCompleted(ref finished, ref error, sender, e);
 
 			webClient.DownloadFileAsync(new Uri(uri), Path.Combine(TemporaryDirectory, DownloadedFileName));
 
@@ -197,16 +198,23 @@ namespace KlothoTrackerUpdater
 			}
 
 			webClient.Dispose();
+
+			// A download that failed is reported by Main, which then stops.
+			if(error != null)
+			{
+				throw error;
+			}
 		}
 
 		private static void extractNewVersion()
 		{
-			// 1. Open the compressed archive.
-			Stream fileStream = File.OpenRead(Path.Combine(TemporaryDirectory, DownloadedFileName));
-
-			// 2. Extract it.
-			SevenZipExtractor sevenZipExtractor = new SevenZipExtractor(fileStream);
-			sevenZipExtractor.ExtractArchive(TemporaryDirectory);
+			// 1. Open the compressed archive, which is closed again when the extraction ends or fails.
+			using(Stream fileStream = File.OpenRead(Path.Combine(TemporaryDirectory, DownloadedFileName)))
+			{
+				// 2. Extract it.
+				SevenZipExtractor sevenZipExtractor = new SevenZipExtractor(fileStream);
+				sevenZipExtractor.ExtractArchive(TemporaryDirectory);
+			}
 
 			// 3. Move extracted files to the current directory.
 			String[] directories = Directory.GetDirectories(TemporaryDirectory);
@@ -230,9 +238,6 @@ namespace KlothoTrackerUpdater
 					File.Copy(sourceFilePath, destinationFilePath, true);
 				}
 			}
-
-			fileStream.Close();
-			fileStream.Dispose();
 		}
 
 		// Restore backups
@@ -309,8 +314,9 @@ namespace KlothoTrackerUpdater
 			Monitor.Exit(consoleLock);
 		}
 
-		private static void webClient_DownloadFileCompleted(ref bool finished, object sender, AsyncCompletedEventArgs e)
+		private static void webClient_DownloadFileCompleted(ref bool finished, ref Exception error, object sender, AsyncCompletedEventArgs e)
 		{
+			error = e.Error;
 			finished = true;
 		}
 

@@ -158,7 +158,7 @@ namespace KlothoTracker.Tests
 
             updater = Ui.StartProgram("KlothoTrackerUpdater.exe", "http://supportsite.example/missing.zip", "schedules.txt", Schedules);
             string output = updater.StandardOutput.ReadToEnd();
-            Assert.Matches("Failed to (download|extract) the new version.", output);
+            Assert.Contains("Failed to download the new version.", output);
             Assert.DoesNotContain("Update finished.", output);
             Assert.Equal(Schedules, File.ReadAllText("schedules.txt"));
         });
