@@ -26,13 +26,15 @@ namespace KlothoTracker.Tests
                 Ui.Click(window, "addButton");
                 Assert.Equal(new[] { "TA", "XQ" }, groups.Items.Cast<string>());
 
+                tracker.Main.SchedulesManager.AddSchedule("Ann", "TA", new DateTime(2030, 1, 2));
                 groups.SelectedItem = "TA";
                 Assert.Equal(22, Ui.Control<NumericUpDown>(window, "hoursBox").Value);
                 Ui.Control<TextBox>(window, "nameBox").Text = "Trade";
                 Ui.Control<NumericUpDown>(window, "minutesBox").Value = 30;
                 Ui.Click(window, "changeButton");
-                // The filters follow the group to its new name.
+                // The filters and the schedules follow the group to its new name.
                 Assert.Equal("Sales:::Trade\n", File.ReadAllText("filters.txt").Replace("\r", ""));
+                Assert.Equal("Ann:::Trade:::2030:::1:::2:::0:::0:::0\n", File.ReadAllText("schedules.txt").Replace("\r", ""));
                 Assert.Equal(new[] { "???", "Trade", "XQ" }, tracker.Main.COGroupsManager.GetFilter("All").AllowedGroups.OrderBy(name => name));
                 groups.SelectedItem = "XQ";
                 Ui.Click(window, "deleteButton");

@@ -182,6 +182,9 @@ namespace KlothoTracker.Controller
             {
                 WriteCOGroupsFile();
                 WriteFiltersFile();
+                // The schedules file names each schedule's group too.
+                if (currentName != newName)
+                    klothoTracker.SchedulesManager.WriteScheduleFile();
             }
 
             invokeOnFiltersChanged();
