@@ -213,7 +213,7 @@ namespace KlothoTracker.Controller
 				}
 
 				lock (logQueue) {
-					// Once disposed, the file is closed.
+					// Cancelled by dispose, which writes what is left and closes the file.
 					if (loggingThread.CancellationPending) {
 						return;
 					}
