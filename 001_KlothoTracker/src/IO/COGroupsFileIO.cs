@@ -5,8 +5,6 @@ using KlothoTracker.Controller;
 using KlothoTracker.Model;
 using KlothoTracker.Utility;
 
-using KlothoTrackerException = System.Exception;
-
 namespace KlothoTracker.IO
 {
     /// <summary>
@@ -68,7 +66,7 @@ namespace KlothoTracker.IO
                     item.RescheduleTime.Seconds;
                 file.WriteLine(line);
             }
-            catch (KlothoTrackerException e)
+            catch (Exception e)
             {
                 KlothoTrackerError.SetMessage(e.Message);
                 return false;

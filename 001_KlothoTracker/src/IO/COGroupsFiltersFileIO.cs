@@ -6,8 +6,6 @@ using System.Text;
 using KlothoTracker.Model;
 using KlothoTracker.Utility;
 
-using KlothoTrackerException = System.Exception;
-
 namespace KlothoTracker.IO
 {
     /// <summary>
@@ -70,7 +68,7 @@ namespace KlothoTracker.IO
             {
                 file.WriteLine(argBuilder.ToString());
             }
-            catch (KlothoTrackerException e)
+            catch (Exception e)
             {
                 KlothoTrackerError.SetMessage(e.Message);
                 return false;
