@@ -23,7 +23,7 @@ namespace KlothoTracker
             // GetValue(0) throws if the assembly carries no GuidAttribute.
             var attributes = assembly.GetCustomAttributes(typeof(GuidAttribute), false);
             GuidAttribute guid = (GuidAttribute)attributes.GetValue(0);
-            string appGUID = guid.Value.ToString();
+            string appGUID = guid.Value;
 
             // The Global\ prefix shares the mutex across all sessions, so only one instance runs
             // per machine.

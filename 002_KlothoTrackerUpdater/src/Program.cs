@@ -226,9 +226,8 @@ namespace KlothoTrackerUpdater
 			}
 
 			// 3.2. Each directory in the archive should contain only the new version of Klotho Tracker.
-			foreach(String fileName in Directory.GetFiles(directories[0]))
+			foreach(String sourceFilePath in Directory.GetFiles(directories[0]))
 			{
-				String sourceFilePath      = fileName;
 				String destinationFileName = Path.GetFileName(sourceFilePath);
 
 				if(destinationFileName != SchedulesFile && destinationFileName != COGroupsFile && destinationFileName != FiltersFile)

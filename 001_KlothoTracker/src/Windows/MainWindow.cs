@@ -239,7 +239,7 @@ namespace KlothoTracker.Windows
                 }
             } else
             {
-                Logging.Log("The combo box has an invalid filter selected: " + (string)filtersComboBox.SelectedItem, LogLevel.WARNING);
+                Logging.Log("The combo box has an invalid filter selected: " + filtersComboBox.SelectedItem, LogLevel.WARNING);
             }
 
             // Tests the unfiltered count, so a filter that hides everything shows an empty list,
@@ -303,8 +303,7 @@ namespace KlothoTracker.Windows
                 previousFilter = (string)filtersComboBox.SelectedItem;
             }
             filtersComboBox.Items.Clear();
-            COGroupsManager manager = klothoTracker.COGroupsManager;
-            foreach (string filterName in manager.GetPossibleFilters)
+            foreach (string filterName in klothoTracker.COGroupsManager.GetPossibleFilters)
             {
                 filtersComboBox.Items.Add(filterName);
             }
