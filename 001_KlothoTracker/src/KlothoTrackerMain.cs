@@ -124,7 +124,7 @@ namespace KlothoTracker
 			}
 
 			try {
-				Logging.Log("Klotho Tracker Ver. 2.0");
+				Logging.Log("Klotho Tracker Ver. " + Version);
 
 				try {
 					KlothoIcon = new Icon("KlothoIcon.ico");
