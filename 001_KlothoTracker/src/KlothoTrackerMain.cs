@@ -251,7 +251,7 @@ namespace KlothoTracker
 				retVersionMajor = int.Parse (streamReader.ReadLine ());
 				retVersionMinor = int.Parse (streamReader.ReadLine ());
 				downloadURL = streamReader.ReadLine ();
-				manualDownloadRequired = (streamReader.ReadLine () == "1") ? true : false;
+				manualDownloadRequired = streamReader.ReadLine () == "1";
 			} catch (Exception e) {
 				streamReader.Dispose ();
 

@@ -198,9 +198,9 @@ namespace KlothoTracker.Windows
             StringBuilder builder = new StringBuilder();
             if(t < TimeSpan.Zero)
             {
-                // Equals -t, so the sign goes in the prefix and the parts print as positive; e.g.
+                // Negated, so the sign goes in the prefix and the parts print as positive; e.g.
                 // -1d 2h 0m 5s.
-                t = t - t - t;
+                t = -t;
                 builder.Append("-");
             } 
             // Days only appear when nonzero; 3h 4m 5s has no "0d" prefix.
