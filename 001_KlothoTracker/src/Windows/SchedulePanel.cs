@@ -252,7 +252,7 @@ namespace KlothoTracker.Windows
         {
             Control dateLabel = getControl(ControlIndex.DateLabel);
             Control countdownLabel = getControl(ControlIndex.CountdownLabel);
-            Control resceduleButton = getControl(ControlIndex.RescheduleButton);
+            Control rescheduleButton = getControl(ControlIndex.RescheduleButton);
             Control deleteButton = getControl(ControlIndex.DeleteButton);
             Control datePicker = getControl(ControlIndex.DatePicker);
             Control confirmButton = getControl(ControlIndex.ConfirmButton);
@@ -262,8 +262,8 @@ namespace KlothoTracker.Windows
             dateLabel.Enabled = !mode;
             countdownLabel.Visible = !mode;
             countdownLabel.Enabled = !mode;
-            resceduleButton.Visible = !mode;
-            resceduleButton.Enabled = !mode;
+            rescheduleButton.Visible = !mode;
+            rescheduleButton.Enabled = !mode;
             deleteButton.Visible = !mode;
             deleteButton.Enabled = !mode;
             datePicker.Visible = mode;
